@@ -45,6 +45,7 @@ public class BoardController : MonoBehaviour {
 		SpecialPieces.HubbleCount = 0;
 		SpecialPieces.BlackHoleCount = 0;
 		SpecialPieces.WitchCount = 0;
+		SpecialPieces.HourGlassActive = false;
 
 		// The cast applies to clock before the integer division. For example, clock 120 gives 20,
 		// so the stars fall at 20, 40 and 60 points.

@@ -126,8 +126,10 @@ public class SpecialPieces : MonoBehaviour {
                 }
 				j++;
             }
-			// If no piece of the same type is left, j equals hiddenPieces.Count and the index
-			// below is out of range.
+			// A piece with no partner left gets no second beam.
+			if (j == hiddenPieces.Count) {
+				continue;
+			}
 			GameObject go2 = Instantiate(Resources.Load("Effects/RainBow"), new Vector3(2.4f, -4.2f, -5f), Quaternion.identity) as GameObject;
 			go2.GetComponent<RainBowController>().col = col;
 			go2.GetComponent<RainBowController>().dest = hiddenPieces[j].transform.position;
