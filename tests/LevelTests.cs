@@ -51,7 +51,8 @@ public class LevelTests
         BoardController bc = FirstLevel();
         Host.Run(3);
         Assert.Equal(120, bc.clock);
-        Assert.False(Host.Tap(Play.Pieces[0].transform.position.x, Play.Pieces[0].transform.position.y) && Play.Pieces[0].state == State.Flipped);
+        Play.Tap(Play.Pieces[0]);
+        Assert.Equal(State.Hidden, Play.Pieces[0].state);
         Play.Click("btnReady", 3.05f);
         Assert.Equal(117, bc.clock);
         Assert.False(bc.StartInfoPanel.activeInHierarchy);
@@ -129,7 +130,8 @@ public class LevelTests
         Host.Run(3);
         Assert.True(UI.QuitPopupPanel.activeInHierarchy);
         Assert.Equal(119, bc.clock);
-        Assert.False(Host.Tap(Play.Pieces[0].transform.position.x, Play.Pieces[0].transform.position.y) && Play.Pieces[0].state == State.Flipped);
+        Play.Tap(Play.Pieces[0]);
+        Assert.Equal(State.Hidden, Play.Pieces[0].state);
         Play.Click("btnNo", 2.05f);
         Assert.False(UI.QuitPopupPanel.activeInHierarchy);
         Assert.Equal(117, bc.clock);

@@ -15,11 +15,7 @@ namespace UnityEngine
     {
         Material own;
 
-        public Material material
-        {
-            get => own ??= new Material();
-            set => own = value;
-        }
+        public Material material => own ??= new Material();
     }
 
     public class SpriteRenderer : Renderer

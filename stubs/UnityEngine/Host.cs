@@ -32,8 +32,6 @@ namespace UnityEngine
         // A new run: empty saved settings, the scenes and resources that setup registers, then scene 0.
         public static void Start(Action setup)
         {
-            foreach (GameObject g in objects.ToArray())
-                Kill(g);
             scenes.Clear();
             resources.Clear();
             PlayerPrefs.values.Clear();
@@ -107,7 +105,7 @@ namespace UnityEngine
         // A touch at a world point reaches the nearest object within 0.6 units whose scripts take OnMouseDown.
         public static bool Tap(float x, float y)
         {
-            Input.mousePosition = new Vector3(240 + (x - 2.4f) * 80, 400 + (y + 4.2f) * 80, 0);
+            Input.mousePosition = new Vector3(Screen.width / 2f + (x - 2.4f) * 80, Screen.height / 2f + (y + 4.2f) * 80, 0);
             GameObject hit = Live()
                 .Where(g => g.components.OfType<MonoBehaviour>().Any(b => Method(b.GetType(), "OnMouseDown") != null))
                 .Select(g => (g, d: Vector3.Distance(new Vector3(g.transform.position.x, g.transform.position.y), new Vector3(x, y))))
