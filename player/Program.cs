@@ -27,8 +27,7 @@ public static class Program
                     hit = Host.Click(argument);
                     break;
                 case "tap":
-                    hit = words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
-                        && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float y) && Host.Tap(x, y);
+                    hit = words.Length == 3 && Number(words[1], out float x) && Number(words[2], out float y) && Host.Tap(x, y);
                     break;
                 case "key":
                     hit = Enum.TryParse(argument, out KeyCode key);
@@ -36,7 +35,7 @@ public static class Program
                         Host.Press(key);
                     break;
                 case "wait":
-                    hit = float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds);
+                    hit = Number(argument, out float seconds);
                     if (hit)
                     {
                         Host.Run(seconds);
@@ -56,4 +55,6 @@ public static class Program
             Host.Frame();
         }
     }
+
+    static bool Number(string text, out float value) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 }
