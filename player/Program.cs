@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +10,9 @@ public static class Program
 {
     public static void Main()
     {
-        Host.Start(Scenes.Register);
+        string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MemoryGame");
+        Directory.CreateDirectory(folder);
+        Host.Start(Scenes.Register, Path.Combine(folder, "PlayerPrefs.txt"));
         // Scene 0 loads the menu in its first frame; the menu sets up its panels in the next.
         Host.Frame();
         Host.Frame();

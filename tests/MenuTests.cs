@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -113,6 +114,19 @@ public class MenuTests
         Play.Click("btnBack");
         Assert.True(Menu.Main.activeInHierarchy);
         Assert.Equal("Menu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void SavedProgressOpensTheNextRunOnItsWorld()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Play.Start(file);
+        PlayerPrefs.SetInt("egp_0Stars", 0);
+        Play.Start(file);
+        File.Delete(file);
+        Assert.Equal("bg1", Menu.Background.GetComponent<SpriteRenderer>().sprite.name);
+        Play.Click("btnPlay");
+        Assert.True(Menu.btnWorldPanel.GetComponentsInChildren<Button>()[1].interactable);
     }
 
     [Fact]

@@ -10,10 +10,10 @@ using Xunit;
 static class Play
 {
     // A new run: the board starts on hold, as its static field does.
-    public static void Start()
+    public static void Start(string prefsFile = null)
     {
         BoardController.state = BoardController.BoardState.OnHold;
-        Host.Start(Scenes.Register);
+        Host.Start(Scenes.Register, prefsFile);
         Host.Run(2 / 60f);
     }
 

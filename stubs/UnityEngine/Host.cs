@@ -29,12 +29,13 @@ namespace UnityEngine
         public static bool quit;
         public static string url;
 
-        // A new run: empty saved settings, the scenes and resources that setup registers, then scene 0.
-        public static void Start(Action setup)
+        // A new run: the saved settings in prefsFile (empty without one), the scenes and resources that setup registers, then scene 0.
+        public static void Start(Action setup, string prefsFile = null)
         {
             scenes.Clear();
             resources.Clear();
-            PlayerPrefs.values.Clear();
+            PlayerPrefs.file = prefsFile;
+            PlayerPrefs.Read();
             Errors.Clear();
             quit = false;
             url = null;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -65,9 +66,24 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         internal static readonly Dictionary<string, int> values = new Dictionary<string, int>();
+        internal static string file;
 
         public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out int value) ? value : defaultValue;
-        public static void SetInt(string key, int value) => values[key] = value;
+
+        public static void SetInt(string key, int value)
+        {
+            values[key] = value;
+            if (file != null)
+                File.WriteAllLines(file, values.Select(v => v.Key + " " + v.Value));
+        }
+
+        internal static void Read()
+        {
+            values.Clear();
+            if (file != null && File.Exists(file))
+                foreach (string[] words in File.ReadAllLines(file).Select(l => l.Split(' ')))
+                    values[words[0]] = int.Parse(words[1]);
+        }
     }
 
     public enum KeyCode { Escape = 27 }
