@@ -84,8 +84,8 @@ public class SpecialPieces : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Draws up to three coloured beams (red, green, blue), each pointing at a hidden piece and at
-	/// another hidden piece of the same type.
+	/// Draws up to three coloured beams (red, green, blue), each pointing at a hidden piece and, if
+	/// one is still hidden, at another hidden piece of the same type.
 	/// </summary>
 	public static IEnumerator RainBow() {
 		Instantiate(Resources.Load("Effects/BigRainBow"), new Vector3(2.4f, -4.2f, -5f), Quaternion.identity);
