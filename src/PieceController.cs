@@ -78,7 +78,7 @@ public class PieceController : MonoBehaviour
     public void Matched()
     {
         AudioSource.PlayClipAtPoint(sndMatched, transform.position);
-        GameObject GO = Instantiate(MatchedPrefab, gameObject.transform.position, Quaternion.identity) as GameObject;
+        Instantiate(MatchedPrefab, gameObject.transform.position, Quaternion.identity);
     }
     
     /// <summary>
@@ -92,7 +92,6 @@ public class PieceController : MonoBehaviour
     public int posY()
     {
         // Rows run downward at negative y, so the absolute value is used; e.g. y -2.5 gives row 2.
-        float temp = Mathf.Abs(gameObject.transform.position.y) / 1.2f;
-        return (int)temp;
+        return (int)(Mathf.Abs(gameObject.transform.position.y) / 1.2f);
     }
 }
