@@ -12,8 +12,8 @@ public class SpecialPieces : MonoBehaviour {
 
 	/// <summary>
 	/// Starts the timed effect for the special piece just matched, using the type of p1. Does
-	/// nothing while the board is OnHold. Coroutines run on the BoardController because this class
-	/// is static and has no instance to host them.
+	/// nothing while the board is OnHold. Coroutines run on the BoardController because these methods
+	/// are static and have no instance to host them.
 	/// </summary>
 	public static void HandleSpecialPieces() {
 		if (BoardController.state == BoardController.BoardState.OnHold) {
@@ -165,16 +165,16 @@ public class SpecialPieces : MonoBehaviour {
 			pc.gameObject.transform.parent = container.transform;
 		}
 		float angvel = 0.001f;
-		float angace = 0.001f;
+		float angacc = 0.001f;
 		while (angvel > 0f) {
 			// Rotation pauses while the board is on hold.
 			while (BoardController.state == BoardController.BoardState.OnHold) {
 				yield return new WaitForSeconds(0.1f);
 			}
 			container.transform.RotateAround(new Vector3(2.4f, -4.2f), Vector3.forward, angvel);
-			angvel += angace;
+			angvel += angacc;
 			if (angvel > 1.199f) {
-				angace = -angace;
+				angacc = -angacc;
 			}
 			yield return new WaitForSeconds(0.01f);
 		}
@@ -204,8 +204,8 @@ public class SpecialPieces : MonoBehaviour {
 			col = pc.gameObject.GetComponentsInChildren<SpriteRenderer>()[1].color;
 			col.a = 0.3f;
 			pc.gameObject.GetComponentsInChildren<SpriteRenderer>()[1].color = col;
-			GameObject gototo = Instantiate(Resources.Load("Effects/Hubble"), pc.transform.position, Quaternion.identity) as GameObject;
-			gototo.transform.parent = pc.transform;
+			GameObject hubbleEffect = Instantiate(Resources.Load("Effects/Hubble"), pc.transform.position, Quaternion.identity) as GameObject;
+			hubbleEffect.transform.parent = pc.transform;
 		}
 		// Overlapping activations queue here. Opacity is restored only when this is the last
 		// pending Hubble, so a later Hubble's fade is not undone early.
@@ -323,8 +323,7 @@ public class SpecialPieces : MonoBehaviour {
 	/// </summary>
 	public static IEnumerator SeaSwirl() {
 		Instantiate(Resources.Load("Effects/Cyclone"), new Vector3(2f, -8f, -1f), Quaternion.identity);
-		PieceController[] pieces = new PieceController[40];
-		pieces = FindObjectOfType<BoardController>().gameObject.GetComponentsInChildren<PieceController>();
+		PieceController[] pieces = FindObjectOfType<BoardController>().gameObject.GetComponentsInChildren<PieceController>();
 		List<PieceController>[] row = new List<PieceController>[8];
 		for(int i = 0; i < 8; i++) {
 			row[i] = new List<PieceController>();
@@ -393,10 +392,7 @@ public class SpecialPieces : MonoBehaviour {
 		yield return new WaitForSeconds(1f);
 		List<PieceController> list = new List<PieceController>();
 		list.Clear();
-		List<PieceController> listMatchs = new List<PieceController>();
-		listMatchs.Clear();
-		PieceController[] pieces = new PieceController[40];
-		pieces = FindObjectOfType<BoardController>().gameObject.GetComponentsInChildren<PieceController>();
+		PieceController[] pieces = FindObjectOfType<BoardController>().gameObject.GetComponentsInChildren<PieceController>();
 		int x1 = p1.GetComponent<PieceController>().posX();
 		int y1 = p1.GetComponent<PieceController>().posY();
 		int x2 = p2.GetComponent<PieceController>().posX();
@@ -473,8 +469,7 @@ public class SpecialPieces : MonoBehaviour {
 	/// PieceController children.
 	/// </summary>
 	private static List<PieceController> getStatePieces(PieceController.PieceState st) {
-		PieceController[] pieces = new PieceController[40];
-		pieces = FindObjectOfType<BoardController>().gameObject.GetComponentsInChildren<PieceController>();
+		PieceController[] pieces = FindObjectOfType<BoardController>().gameObject.GetComponentsInChildren<PieceController>();
 		List<PieceController> list = new List<PieceController>();
 		list.Clear();
 		for (int i = 0; i < 40; i++) {
