@@ -124,10 +124,10 @@ public class BoardController : MonoBehaviour {
 		for (int r=0; r<pieces.Count;r++) {		
 			
 			// Only positions are swapped, so every tile keeps its picture and its pair.
-			int p2 = UnityEngine.Random.Range(0, pieces.Count);
+			int swapInd = UnityEngine.Random.Range(0, pieces.Count);
 			Vector3 tmp = pieces[r].transform.position;
-			pieces[r].transform.position = pieces[p2].transform.position;
-			pieces[p2].transform.position = tmp;
+			pieces[r].transform.position = pieces[swapInd].transform.position;
+			pieces[swapInd].transform.position = tmp;
 		}
 	}
 
