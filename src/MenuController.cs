@@ -40,7 +40,7 @@ public class MenuController : MonoBehaviour
 
     public System.Collections.Generic.List<GameObject> LevelButton;
 
-    #region MonoBehaviuor
+    #region MonoBehaviour
     void Awake()
     {
         // Scales the drag threshold with the canvas so a 15-unit threshold behaves alike at any
@@ -119,11 +119,11 @@ public class MenuController : MonoBehaviour
     #region Helpers
 
     /// <summary>
-    /// Missing keys read as -1 and are reported as 0 stars.
+    /// Missing keys read as -1 and are reported as a score of 0.
     /// </summary>
-    int getWorlScore(string WorldName)
+    int getWorldScore(string WorldName)
     {
-        //Get the number of stars gotten so far in the world
+        //Get the score gotten so far in the world
         int worldScore = PlayerPrefs.GetInt(WorldName, -1);
 
         if (worldScore == -1)
@@ -207,11 +207,11 @@ public class MenuController : MonoBehaviour
         // World buttons are found by child order, so their order under btnWorldPanel must match
         // Globals.worldNames.
         Button bt = btnWorldPanel.GetComponentsInChildren<Button>()[worldInd];
-        bt.gameObject.GetComponentInChildren<Text>().text = getWorlScore(Globals.worldNames[worldInd]).ToString();
+        bt.gameObject.GetComponentInChildren<Text>().text = getWorldScore(Globals.worldNames[worldInd]).ToString();
 
         // A world counts as unlocked only when its first level has a saved star entry.
-        int score = PlayerPrefs.GetInt(Globals.worldNames[worldInd] + "_0Stars", -1);
-        if (score == -1)
+        int firstLevelStars = PlayerPrefs.GetInt(Globals.worldNames[worldInd] + "_0Stars", -1);
+        if (firstLevelStars == -1)
         {
             bt.interactable = false;
         }
@@ -281,10 +281,10 @@ public class MenuController : MonoBehaviour
             // lock.
             Image[] imgs = LevelButton[i].GetComponentsInChildren<Image>();
 
-            //Get the number of stars gotten so far in the world
-            int worldScore = PlayerPrefs.GetInt(WorldName + "_" + i.ToString() + "Stars", -1);
+            //Get the number of stars gotten so far in the level
+            int levelStars = PlayerPrefs.GetInt(WorldName + "_" + i.ToString() + "Stars", -1);
 
-            if (worldScore == -1)
+            if (levelStars == -1)
             {
                 txt.gameObject.SetActive(false);
                 imgs[1].gameObject.SetActive(false);
@@ -302,9 +302,9 @@ public class MenuController : MonoBehaviour
                 txt.text = (i + 1).ToString();
 
                 // Stars fill in order, e.g. a score of 2 lights the first two stars.
-                if (worldScore > 0) imgs[1].sprite = sprStarOn;
-                if (worldScore > 1) imgs[2].sprite = sprStarOn;
-                if (worldScore > 2) imgs[3].sprite = sprStarOn;
+                if (levelStars > 0) imgs[1].sprite = sprStarOn;
+                if (levelStars > 1) imgs[2].sprite = sprStarOn;
+                if (levelStars > 2) imgs[3].sprite = sprStarOn;
 
                 bt.interactable = true;
             }
