@@ -54,7 +54,7 @@ public class MenuDecoPieceController : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(SequenceScale());
+        StartCoroutine(SequenceRotation());
         StartCoroutine(SequenceAlpha());
     }
 
@@ -66,7 +66,7 @@ public class MenuDecoPieceController : MonoBehaviour
         transform.localPosition = p;
     }
 
-    IEnumerator SequenceScale()
+    IEnumerator SequenceRotation()
     {
         // Lerping the angles by 1% per step approaches zero slowly, so the loop ends only once y
         // reaches 0 or wraps past it.
