@@ -7,7 +7,7 @@ public class Effects{
 	/// Shared by every source. Starting FadeIn ends any running FadeOut, and FadeOut ends any
 	/// FadeIn.
 	/// </summary>
-	static bool fade = false;
+	static bool fadingOut = false;
 	
 	public static IEnumerator ButtonClickEffect(GameObject go)
 	{
@@ -19,10 +19,10 @@ public class Effects{
 	public static IEnumerator FadeOut(AudioSource AS)
    	{
 
-		fade = true;
+		fadingOut = true;
 
 		// Volume stops near 0.1 rather than reaching zero.
-		while(AS.volume > 0.1f  && fade == true)
+		while(AS.volume > 0.1f  && fadingOut == true)
 		{
 			AS.volume -= 0.02f;
 			yield return new WaitForSeconds(0.01f);
@@ -31,9 +31,9 @@ public class Effects{
 
 	public static IEnumerator FadeIn(AudioSource AS)
 	{
-		fade = false;
+		fadingOut = false;
 		
-		while(AS.volume < 1 && fade == false)
+		while(AS.volume < 1 && fadingOut == false)
 		{
 			AS.volume += 0.02f;
 			yield return new WaitForSeconds(0.01f);
