@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class ClockController : MonoBehaviour {
 
-	BoardController bo;
+	BoardController bc;
 	Text text;
 	float alpha = 1f;
 
@@ -16,10 +16,10 @@ public class ClockController : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		bo = FindObjectOfType<BoardController> ();
+		bc = FindObjectOfType<BoardController> ();
 		text = GetComponent<Text> ();
 		// Shown as m:ss. For example, 125 displays "2:05".
-		text.text = Mathf.Floor (bo.clock / 60).ToString () + ":" + (Mathf.Floor (bo.clock) % 60).ToString ("00");
+		text.text = Mathf.Floor (bc.clock / 60).ToString () + ":" + (Mathf.Floor (bc.clock) % 60).ToString ("00");
 	
 		StartCoroutine (ChangeTarget ());
 		StartCoroutine (ChangeAlpha ());
@@ -27,7 +27,7 @@ public class ClockController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		text.text = Mathf.Floor (bo.clock / 60).ToString () + ":" + (Mathf.Floor (bo.clock) % 60).ToString ("00");
+		text.text = Mathf.Floor (bc.clock / 60).ToString () + ":" + (Mathf.Floor (bc.clock) % 60).ToString ("00");
 
 		if (BoardController.state != BoardController.BoardState.OnHold) {
 
@@ -37,7 +37,7 @@ public class ClockController : MonoBehaviour {
 
 			// The green check makes the warning sound play once. After that the text stays red,
 			// because the alpha lerp keeps r, g and b.
-			if (bo.clock <= 10) {
+			if (bc.clock <= 10) {
 				if(text.color.g > 0){
 					GetComponent<AudioSource>().Play();
 					text.color = new Color(1,0,0,1);
@@ -45,8 +45,8 @@ public class ClockController : MonoBehaviour {
 			}
 			
 			// After TimeOut sets OnHold, this block no longer runs, so TimeOut is called once.
-			if (bo.clock == 0) {
-				bo.TimeOut();
+			if (bc.clock == 0) {
+				bc.TimeOut();
 				
 			}
 		}
@@ -59,7 +59,7 @@ public class ClockController : MonoBehaviour {
 	/// </summary>
 	IEnumerator ChangeTarget(){
 
-		while (bo.clock>0) {
+		while (bc.clock>0) {
 			target = new Vector3(UnityEngine.Random.Range(-220,220),UnityEngine.Random.Range(-550,550),0f);
 			vel = UnityEngine.Random.Range(0.1f,0.5f);
 			yield return new WaitForSeconds(UnityEngine.Random.Range(3f,6f));
@@ -68,7 +68,7 @@ public class ClockController : MonoBehaviour {
 
 	IEnumerator ChangeAlpha(){
 		
-		while (bo.clock>0) {
+		while (bc.clock>0) {
 			alpha = UnityEngine.Random.Range(0.2f,0.5f);
 			yield return new WaitForSeconds(UnityEngine.Random.Range(3f,5f));
 		}
